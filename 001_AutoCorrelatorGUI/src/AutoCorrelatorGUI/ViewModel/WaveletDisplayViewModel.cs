@@ -1,0 +1,189 @@
+using OxyPlot;
+using OxyPlot.Axes;
+using OxyPlot.Series;
+using AutoCorrelatorGUI.Model;
+using AutoCorrelatorGUI.Properties;
+using AutoCorrelatorGUI.Utility;
+using WaveletStudio;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using GalaSoft.MvvmLight;
+using AutoCorrelatorGUI.ViewModel.Messages;
+using GalaSoft.MvvmLight.Messaging;
+using System.Windows.Media;
+
+namespace AutoCorrelatorGUI.ViewModel
+{
+    public class WaveletDisplayViewModel : ViewModelBase
+    {
+        public PlotModel PlotViewModel { get; private set; }
+
+        private MultiSelectBindingList<WellVM> _InternalWellData;
+
+        private Dictionary<String, LineSeries> _TitleToSeries = new Dictionary<String, LineSeries>();
+
+        private static MarkerType[] _MarkerPalette = new MarkerType[]
+        {
+            OxyPlot.MarkerType.Circle, OxyPlot.MarkerType.Square, OxyPlot.MarkerType.Diamond, OxyPlot.MarkerType.Triangle
+        };
+
+        public WaveletDisplayViewModel()
+        {
+            Messenger.Default.Register<FullRefreshMessage>(this, OnFullRefresh);
+            Messenger.Default.Register<DataUpdateMessage>(this, OnDataUpdate);
+
+            PlotViewModel = new PlotModel
+            {
+                Title = "Discrete Wavelet Transform"
+            };
+
+            LinearAxis xAxis = new LinearAxis
+            {
+                Position = AxisPosition.Bottom,
+                Key = "xAxis",
+                MajorGridlineStyle = OxyPlot.LineStyle.Solid,
+                MinorGridlineStyle = OxyPlot.LineStyle.None,
+                IntervalLength = 50,
+                MinorStep = 100,
+                Title = "DWT Coefficient"
+            };
+
+            LinearAxis yAxis = new LinearAxis
+            {
+                Position = AxisPosition.Left,
+                Key = "yAxis",
+                MajorGridlineStyle = OxyPlot.LineStyle.Solid,
+                MinorGridlineStyle = OxyPlot.LineStyle.None,
+                IntervalLength = 50,
+                MinorStep = 100,
+                Title = "Amplitude"
+            };
+
+            PlotViewModel.Axes.Add(xAxis);
+            PlotViewModel.Axes.Add(yAxis);
+            PlotViewModel.IsLegendVisible = true;
+
+            PlotViewModel.InvalidatePlot(true);
+
+            Messenger.Default.Send(new RequestDataMessage(OnFullRefresh));
+        }
+
+        public MultiSelectBindingList<WellVM> InternalWellData
+        {
+            get
+            {
+                return _InternalWellData;
+            }
+
+            set
+            {
+                if (_InternalWellData != null)
+                    _InternalWellData.ListChanged -= OnItemChanged;
+
+                _InternalWellData = value;
+
+                if (_InternalWellData != null)
+                    _InternalWellData.ListChanged += OnItemChanged;
+
+                RaisePropertyChanged("InternalWellData");
+            }
+        }
+
+        private void OnFullRefresh(FullRefreshMessage message)
+        {
+            InternalWellData = message.DataView.SourceCollection as MultiSelectBindingList<WellVM>;
+
+            CreateAllSeries();
+            SyncAllProps();
+            SyncAllData();
+        }
+
+        private void OnDataUpdate(DataUpdateMessage message)
+        {
+            if (message.UpdateType == DataUpdateTypes.Transform)
+            {
+                SyncAllData();
+
+                foreach (Axis axis in PlotViewModel.Axes)
+                    axis.Reset();
+            }
+        }
+
+        private void OnItemChanged(Object sender, ListChangedEventArgs e)
+        {
+            SyncAllProps();
+        }
+
+        private void CreateAllSeries()
+        {
+            PlotViewModel.Series.Clear();
+            _TitleToSeries.Clear();
+
+            for (int i = 0; i < InternalWellData.Count; i++)
+            {
+                LineSeries newSeries = new LineSeries
+                {
+                    MarkerType = _MarkerPalette[i % _MarkerPalette.Length]
+                };
+
+                _TitleToSeries[InternalWellData[i].Title] = newSeries;
+                PlotViewModel.Series.Add(newSeries);
+            }
+        }
+
+        private void SyncAllProps()
+        {
+            for (int i = 0; i < InternalWellData.Count; i++)
+                SyncWellPropsToSeries(InternalWellData[i], _TitleToSeries[InternalWellData[i].Title]);
+
+            PlotViewModel.InvalidatePlot(true);
+
+        }
+
+        private void SyncWellPropsToSeries(WellVM well, LineSeries series)
+        {
+            series.Title = well.Title;
+            series.IsVisible = well.Visible;
+
+            OxyColor newColor = OxyColor.FromArgb(well.Color.A, well.Color.R, well.Color.G, well.Color.B);
+
+            switch (well.Focus)
+            {
+                case WellVM.FocusLevels.Low:
+                    SeriesSetColorSize(series, OxyColor.FromAColor((byte)(well.Color.A / 10), newColor), 2);
+                    break;
+                case WellVM.FocusLevels.Normal:
+                    SeriesSetColorSize(series, newColor, 2);
+                    break;
+                case WellVM.FocusLevels.High:
+                    SeriesSetColorSize(series, newColor, 4);
+                    break;
+            }
+        }
+
+        private void SeriesSetColorSize(LineSeries series, OxyColor color, double size)
+        {
+            series.Color = color;
+            series.MarkerFill = color;
+            series.MarkerStroke = color;
+            series.StrokeThickness = size;
+            series.MarkerSize = 1 + size;
+            series.MarkerStrokeThickness = 1;
+        }
+
+        private void SyncAllData()
+        {
+            for (int i = 0; i < InternalWellData.Count; i++)
+                SyncWellDataToSeries(InternalWellData[i], _TitleToSeries[InternalWellData[i].Title]);
+
+            PlotViewModel.InvalidatePlot(true);
+        }
+
+        private void SyncWellDataToSeries(WellVM well, LineSeries series)
+        {
+            series.Points.Clear();
+            series.Points.AddRange(well.Transform.WaveletData);
+        }
+    }
+}

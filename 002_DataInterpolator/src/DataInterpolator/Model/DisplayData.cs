@@ -1,0 +1,6 @@
+namespace DataInterpolator.Model
+{
+	public class DisplayData
+	{
+	}
+}

@@ -1,3 +1,4 @@
+using Common.Utility;
 using GalaSoft.MvvmLight;
 using AutoCorrelatorGUI.Utility;
 using AutoCorrelatorGUI.ViewModel.Messages;

@@ -1,3 +1,4 @@
+using Common.Utility;
 using AutoCorrelatorGUI.Model;
 using AutoCorrelatorGUI.Properties;
 using AutoCorrelatorGUI.Utility;

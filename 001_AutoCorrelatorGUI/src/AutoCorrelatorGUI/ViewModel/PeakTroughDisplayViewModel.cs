@@ -1,3 +1,4 @@
+using Common.Utility;
 using GalaSoft.MvvmLight;
 using OxyPlot;
 using OxyPlot.Axes;

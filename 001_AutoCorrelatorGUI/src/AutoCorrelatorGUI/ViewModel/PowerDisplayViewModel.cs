@@ -21,8 +21,8 @@ namespace AutoCorrelatorGUI.ViewModel
             Messenger.Default.Register<DataUpdateMessage>(this, OnDataUpdate);
 
             PlotViewModel = new PlotModel { Title = "Power Spectral Density" };
-            var xAxis = new LinearAxis { Position = AxisPosition.Bottom, Key = "xAxis", MajorGridlineStyle = LineStyle.Solid, MinorGridlineStyle = LineStyle.Hidden, IntervalLength = 50, MinorStep = 100, Title = "Frequency", Unit = "Hz" };
-            var yAxis = new LinearAxis { Position = AxisPosition.Left, Key = "yAxis", MajorGridlineStyle = LineStyle.Solid, MinorGridlineStyle = LineStyle.Hidden, IntervalLength = 50, Title = "Power" };
+            var xAxis = new LinearAxis { Position = AxisPosition.Bottom, Key = "xAxis", MajorGridlineStyle = LineStyle.Solid, MinorGridlineStyle = LineStyle.None, IntervalLength = 50, MinorStep = 100, Title = "Frequency", Unit = "Hz" };
+            var yAxis = new LinearAxis { Position = AxisPosition.Left, Key = "yAxis", MajorGridlineStyle = LineStyle.Solid, MinorGridlineStyle = LineStyle.None, IntervalLength = 50, Title = "Power" };
             PlotViewModel.Axes.Add(xAxis);
             PlotViewModel.Axes.Add(yAxis);
 
@@ -102,13 +102,13 @@ namespace AutoCorrelatorGUI.ViewModel
             var color = OxyColor.FromArgb(well.Color.A, well.Color.R, well.Color.G, well.Color.B);
             switch (well.Focus)
             {
-                case FocusLevels.Muted:
+                case WellVM.FocusLevels.Low:
                     SeriesSetColorSize(series, OxyColor.FromAColor((byte)(well.Color.A / 10), color), 2);
                     break;
-                case FocusLevels.Focused:
+                case WellVM.FocusLevels.Normal:
                     SeriesSetColorSize(series, color, 2);
                     break;
-                case FocusLevels.Emphasized:
+                case WellVM.FocusLevels.High:
                     SeriesSetColorSize(series, color, 4);
                     break;
                 default:

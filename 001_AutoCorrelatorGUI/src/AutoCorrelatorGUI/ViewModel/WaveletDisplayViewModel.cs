@@ -1,3 +1,4 @@
+using Common.Utility;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;

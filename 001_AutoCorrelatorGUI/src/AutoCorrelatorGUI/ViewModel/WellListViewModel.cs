@@ -1,3 +1,4 @@
+using Common.Utility;
 using AutoCorrelatorGUI.Model;
 using AutoCorrelatorGUI.Utility;
 using AutoCorrelatorGUI.ViewModel.Messages;

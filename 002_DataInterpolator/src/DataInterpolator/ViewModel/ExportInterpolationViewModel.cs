@@ -36,6 +36,15 @@ namespace DataInterpolator.ViewModel
         private void OnFullRefresh(ExportInterpolationMessage message)
         {
             _DataService.GetInterpolatedValues((left, interp, right, leftTrueOffset, rightTrueOffset) => _InterpolatedSets = interp);
+
+            // The depths of the first level, as ExportInterpInfo.GenerateLAS writes them
+            if (_InterpolatedSets.Count > 0 && _InterpolatedSets[0] != null)
+            {
+                var data = _InterpolatedSets[0];
+                StartDepth = data.XOffset + data.TrueOffset;
+                StopDepth = data.XOffset + data.Values.Count * data.XSpacing + data.TrueOffset;
+                Step = data.XSpacing;
+            }
         }
 
         #endregion

@@ -31,10 +31,10 @@ namespace DataInterpolator.ViewModel
         private BindingList<string> _FormationOptions = new BindingList<string>();
 
         public const string TopFormationChoicePropertyName = "TopFormationChoice";
-        private string _TopFormationChoice = "";
+        private string _TopFormationChoice = Properties.Settings.Default.TopFormationTitle;
 
         public const string BotFormationChoicePropertyName = "BotFormationChoice";
-        private string _BotFormationChoice = "";
+        private string _BotFormationChoice = Properties.Settings.Default.BotFormationTitle;
         #endregion
 
         #region Constructors
@@ -275,6 +275,7 @@ namespace DataInterpolator.ViewModel
                 if (_TopFormationChoice == value) { return; }
 
                 _TopFormationChoice = value;
+                Properties.Settings.Default.TopFormationTitle = value;
                 RaisePropertyChanged(TopFormationChoicePropertyName);
                 SetTitles(TopFormationChoice, BotFormationChoice);
                 _DataService.SetTopFormation(_TopFormationChoice);
@@ -289,6 +290,7 @@ namespace DataInterpolator.ViewModel
                 if (_BotFormationChoice == value) { return; }
 
                 _BotFormationChoice = value;
+                Properties.Settings.Default.BotFormationTitle = value;
                 RaisePropertyChanged(BotFormationChoicePropertyName);
                 SetTitles(TopFormationChoice, BotFormationChoice);
                 _DataService.SetBotFormation(_BotFormationChoice);
@@ -450,13 +452,13 @@ namespace DataInterpolator.ViewModel
             var newColor = OxyColor.FromArgb(well.Color.A, well.Color.R, well.Color.G, well.Color.B);
             switch (well.Focus)
             {
-                case FocusLevels.Low:
+                case FocusLevels.Unfocused:
                     SeriesSetColorSize(series, OxyColor.FromAColor((byte)(well.Color.A / 10), newColor), 2);
                     break;
-                case FocusLevels.Moderate:
+                case FocusLevels.Focused:
                     SeriesSetColorSize(series, newColor, 2);
                     break;
-                case FocusLevels.High:
+                case FocusLevels.Highlighted:
                     SeriesSetColorSize(series, newColor, 4);
                     break;
             }
@@ -603,7 +605,7 @@ namespace DataInterpolator.ViewModel
         #region Partial Updates
         private void OnPartialUpdate(PartialUpdateMessage message)
         {
-            if ((message.UpdateType & (UpdateTypes.CalcIso | UpdateTypes.Pach | UpdateTypes.ThicknessMap)) > 0)
+            if ((message.UpdateType & (PartialUpdateTypes.Analysis | PartialUpdateTypes.Output)) > 0)
             {
                 SyncAllData();
             }

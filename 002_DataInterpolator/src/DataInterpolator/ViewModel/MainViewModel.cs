@@ -394,6 +394,7 @@ namespace DataInterpolator.ViewModel {
         private RelayCommand _ShowExportInterpolationCommand;
         public RelayCommand ShowExportInterpolationCommand => _ShowExportInterpolationCommand ?? (_ShowExportInterpolationCommand = new RelayCommand(() => {
             ExportInterpolationWindow eiw = new ExportInterpolationWindow();
+            Messenger.Default.Send(new ExportInterpolationMessage());
             eiw.ShowDialog();
         }));
 

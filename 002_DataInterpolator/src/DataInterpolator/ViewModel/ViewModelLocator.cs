@@ -3,7 +3,7 @@ using DataInterpolator.Model;
 using DataInterpolator.Properties;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace DataInterpolator.ViewModel {
     public class ViewModelLocator {

@@ -1,0 +1,13 @@
+namespace Common.ViewModel
+{
+    /// <summary>
+    /// How prominently a well is drawn.
+    /// </summary>
+    public enum FocusLevels
+    {
+        Unfocused,
+        Focused,
+        Highlighted,
+        Edit
+    }
+}

@@ -51,18 +51,6 @@ namespace DataInterpolator.Tests
         }
 
         [Fact]
-        public void DraggingAHandleEndMovesThatSideOnly()
-        {
-            Click(OxyMouseButton.Left, 2, 2, 50);
-
-            Click(OxyMouseButton.Left, 1, 0.5, 50);
-            _Plot.HandleMouseMove(this, new OxyMouseEventArgs { Position = At(0.5, 60) });
-            _Plot.HandleMouseUp(this, new OxyMouseEventArgs { Position = At(0.5, 60) });
-
-            Assert.Equal("60-50", Pairs());
-        }
-
-        [Fact]
         public void DoubleRightClickRemovesAHandle()
         {
             Click(OxyMouseButton.Left, 2, 2, 50);

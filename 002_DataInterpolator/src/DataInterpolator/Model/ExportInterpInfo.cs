@@ -26,8 +26,8 @@ namespace DataInterpolator.Model
 		public string GenerateLAS(int index, DataSet data)
 		{
 			//  Calculate values we're going to export
-			double startDepth = data.XOffset + data.TrueOffset;
-			double stopDepth = data.XOffset + data.Values.Count * data.XSpacing + data.TrueOffset;
+			double startDepth = StartDepth(data);
+			double stopDepth = StopDepth(data);
 			double stepLength = data.XSpacing;
 
 			//  Format everything into the LAS file
@@ -93,6 +93,22 @@ namespace DataInterpolator.Model
 				sb.AppendLine(" " + xStrs[i].PadLeft(colWidths[0]) + yStrs[i].PadLeft(colWidths[1]));
 
 			return sb.ToString();
+		}
+
+		/// <summary>
+		/// The first depth of a level, as the LAS file gives it.
+		/// </summary>
+		public static double StartDepth(DataSet data)
+		{
+			return data.XOffset + data.TrueOffset;
+		}
+
+		/// <summary>
+		/// The last depth of a level, as the LAS file gives it.
+		/// </summary>
+		public static double StopDepth(DataSet data)
+		{
+			return data.XOffset + data.Values.Count * data.XSpacing + data.TrueOffset;
 		}
 
 		private string FormatField(string prefix, int max, string suffix = "")

@@ -41,8 +41,8 @@ namespace DataInterpolator.ViewModel
             if (_InterpolatedSets.Count > 0 && _InterpolatedSets[0] != null)
             {
                 var data = _InterpolatedSets[0];
-                StartDepth = data.XOffset + data.TrueOffset;
-                StopDepth = data.XOffset + data.Values.Count * data.XSpacing + data.TrueOffset;
+                StartDepth = ExportInterpInfo.StartDepth(data);
+                StopDepth = ExportInterpInfo.StopDepth(data);
                 Step = data.XSpacing;
             }
         }

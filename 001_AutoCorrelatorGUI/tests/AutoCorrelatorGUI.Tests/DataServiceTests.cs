@@ -75,6 +75,7 @@ namespace AutoCorrelatorGUI.Tests
             Assert.Equal(new[] { 1.0, 4, 9, 16 }, Y(well.Output.Data));
 
             _Service.SetCalcDerivative(true);
+            Assert.Equal(UpdateTypes.Full, _Updates.Last());
             Assert.Equal(new[] { 3.0, 5, 7 }, Y(well.Output.Data));
             Assert.Equal(new[] { 0.0, 1, 2 }, well.Output.Data.Select(p => p.X));
             Assert.Equal(4, well.Input.Stats.Count);
@@ -88,6 +89,7 @@ namespace AutoCorrelatorGUI.Tests
             var values = Enumerable.Range(0, 16).Select(i => Math.Cos(2 * Math.PI * 4 * i / 16).ToString("R", System.Globalization.CultureInfo.InvariantCulture));
             var well = Load(false, "W," + string.Join(",", values)).Single();
             _Service.SetIntervalTime(2);
+            Assert.Equal(UpdateTypes.Full, _Updates.Last());
 
             var power = well.Transform.PowerData;
             Assert.Equal(9, power.Count);
@@ -108,6 +110,7 @@ namespace AutoCorrelatorGUI.Tests
             _Service.SetMotherWavelet(MotherWaveletTypes.Db4);
             Assert.NotEqual(haar, Y(well.Transform.WaveletData));
             Assert.Equal(16, well.Transform.WaveletData.Count);
+            Assert.Equal(UpdateTypes.Output, _Updates.Last());
         }
 
         [Fact]
@@ -141,6 +144,18 @@ namespace AutoCorrelatorGUI.Tests
             Assert.Equal(Math.Sqrt(5), wells[0].Comparison.OutputRMSTotal, 9);
             Assert.Equal(0, wells[2].Comparison.FFTRMSTotal, 9);
             Assert.Equal(UpdateTypes.Output, _Updates.Last());
+        }
+
+        [Fact]
+        public void ComparisonLeavesOutPowerOfMinusInfinityDecibels()
+        {
+            var wells = Load(true, "W-1,0.12,0.35,0.41,0.20,-0.05,-0.22,-0.18,0.04,0.15,0.30", "W-2,1,2,3,2,2,0,-1,-2,-1,0");
+            Assert.Equal(double.NegativeInfinity, wells[1].Transform.FourierData[0].Y);
+
+            var comparison = wells[1].Comparison;
+            var fft = new[] { comparison.FFTCorrelation, comparison.FFTRMSTotal, comparison.FFTArea, comparison.FFTMaxDiff };
+            Assert.All(fft, value => Assert.False(double.IsNaN(value) || double.IsInfinity(value)));
+            Assert.InRange(comparison.FFTCorrelation, -1, 1);
         }
 
         [Fact]

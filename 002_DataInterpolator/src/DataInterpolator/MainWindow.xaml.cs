@@ -13,8 +13,8 @@ namespace DataInterpolator
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            App.IsExiting = true;
             ((MainViewModel)DataContext).ClosingCommand.Execute(e);
+            App.IsExiting = !e.Cancel;
         }
 
         private void Exit_Click(object sender, RoutedEventArgs e)

@@ -34,11 +34,12 @@ namespace DataInterpolator.Tests
             service.ImportLogFiles(new[]
             {
                 TestLogs.WriteLog("A", 0), bad, TestLogs.WriteTops("A", TestLogs.Top("TopA", 1050, 0.11)),
-                TestLogs.WriteLog("NoTops", 0)
+                TestLogs.WriteLog("NoTops", 0), TestLogs.WriteTops("TopsFirst", TestLogs.Top("TopA", 1050, 0.11)), TestLogs.WriteLog("TopsFirst", 0)
             });
 
-            var well = Assert.Single(Wells(service));
-            Assert.Equal("A", well.Title);
+            Assert.Equal(new[] { "A", "TopsFirst" }, Wells(service).Select(w => w.Title).OrderBy(t => t));
+            Assert.Equal(2, Wells(service).Single(w => w.Title == "TopsFirst").SampleRate);
+            var well = Wells(service).Single(w => w.Title == "A");
             Assert.Equal(TestLogs.Rows, well.LogData.Count);
             Assert.Equal("TopA", well.Tops.Formations.Single().Name);
             Assert.Contains(messages, m => m.Contains("bad.log"));
@@ -68,6 +69,7 @@ namespace DataInterpolator.Tests
             var database = new WellDatabase { WellList = Wells(service).ToArray() };
             var file = Path.Combine(TestLogs.Folder, "wells.xml");
             database.Save(file);
+            Assert.Equal(file, database.Filename);
 
             var loaded = new DataService();
             Assert.True(loaded.LoadDatabaseFile(file));

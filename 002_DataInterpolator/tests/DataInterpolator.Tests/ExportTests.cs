@@ -25,13 +25,14 @@ namespace DataInterpolator.Tests
                 County = "", State = "", ServiceCompany = "" }.GenerateLAS(1, data);
 
             Assert.Equal(1010, Header(las, "STRT"));
-            Assert.Equal(1011.5, Header(las, "STOP"));
+            Assert.Equal(1011, Header(las, "STOP"));
             Assert.Equal(0.5, Header(las, "STEP"));
             Assert.Contains(" WELL.     Mid #2", las);
             var rows = las.Substring(las.IndexOf("~A")).Split('\n').Skip(1).Where(r => r.Trim().Length > 0)
                 .Select(r => r.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries)).ToList();
             Assert.Equal(new[] { "1010.5000", (-999.25).ToString("F4") }, rows[1]);
             Assert.Equal(3, rows.Count);
+            Assert.Equal(Header(las, "STOP").ToString("F4"), rows[2][0]);
         }
 
         [Fact]

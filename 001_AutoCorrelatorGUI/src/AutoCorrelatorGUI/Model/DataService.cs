@@ -105,7 +105,7 @@ namespace AutoCorrelatorGUI.Model
         public void SetNormalization(NormalizationTypes normalization)
         {
             _Normalization = normalization;
-            OnOptionChanged();
+            OnOptionChanged(UpdateTypes.Output);
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace AutoCorrelatorGUI.Model
         public void SetCalcDerivative(bool calcDerivative)
         {
             _CalcDerivative = calcDerivative;
-            OnOptionChanged();
+            OnOptionChanged(UpdateTypes.Full);
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace AutoCorrelatorGUI.Model
         public void SetIntervalTime(double intervalTimeMS)
         {
             _IntervalTimeMS = intervalTimeMS;
-            OnOptionChanged();
+            OnOptionChanged(UpdateTypes.Full);
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace AutoCorrelatorGUI.Model
         public void SetMotherWavelet(MotherWaveletTypes motherWavelet)
         {
             _MotherWavelet = motherWavelet;
-            OnOptionChanged();
+            OnOptionChanged(UpdateTypes.Output);
         }
 
         /// <summary>
@@ -173,10 +173,15 @@ namespace AutoCorrelatorGUI.Model
             return well;
         }
 
-        private void OnOptionChanged()
+        /// <summary>
+        /// Recomputes the wells after an option changed. The first derivative
+        /// changes the number of lags and the interval time the frequencies,
+        /// so those announce a full update.
+        /// </summary>
+        private void OnOptionChanged(UpdateTypes updateType)
         {
             Recalculate();
-            OnWellDataUpdated();
+            WellDataUpdated?.Invoke(updateType);
         }
 
         /// <summary>

@@ -49,7 +49,8 @@ namespace AutoCorrelatorGUI.Model
 
         /// <summary>
         /// Returns the Pearson correlation, the root mean square of the differences,
-        /// the sum of |difference| times the X step and the largest |difference|.
+        /// the sum of |difference| times the X step and the largest |difference|,
+        /// over the points where both values are finite numbers.
         /// </summary>
         private static double[] Compare(IList<DataPoint> data, IList<DataPoint> compareData)
         {
@@ -57,7 +58,7 @@ namespace AutoCorrelatorGUI.Model
             foreach (var point in compareData)
                 compareByX[point.X] = point.Y;
 
-            var matched = data.Where(p => compareByX.ContainsKey(p.X)).ToList();
+            var matched = data.Where(p => compareByX.ContainsKey(p.X) && IsNumber(p.Y) && IsNumber(compareByX[p.X])).ToList();
             if (matched.Count == 0)
                 return new[] { double.NaN, double.NaN, double.NaN, double.NaN };
 
@@ -72,5 +73,7 @@ namespace AutoCorrelatorGUI.Model
 
             return new[] { correlation, Math.Sqrt(diffs.Average(d => d * d)), diffs.Sum() * step, diffs.Max() };
         }
+
+        private static bool IsNumber(double value) => !double.IsNaN(value) && !double.IsInfinity(value);
     }
 }

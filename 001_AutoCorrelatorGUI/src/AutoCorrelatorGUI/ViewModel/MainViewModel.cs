@@ -29,6 +29,10 @@ namespace AutoCorrelatorGUI.ViewModel
             _DataService.SetMotherWavelet(Settings.Default.MotherWavelet);
             _DataService.SetCompareWell(Settings.Default.ComparisonWellStr);
 
+            // Every panel holds a list from its first RequestDataMessage on
+            WellData = new MultiSelectBindingList<WellVM>();
+            WellDataView = new ListCollectionView(WellData);
+
             Messenger.Default.Register<RequestDataMessage>(this, ComponentRequestData);
 
             _DataService.WellDataUpdated += _DataService_WellDataUpdated;

@@ -232,6 +232,7 @@ namespace DataInterpolator.Model
                 else if (well.LogData == null && logFile.Well.LogData != null)
                 {
                     well.LogData = logFile.Well.LogData;
+                    well.SampleRate = logFile.Well.SampleRate;
                 }
             }
 

@@ -104,11 +104,11 @@ namespace DataInterpolator.Model
 		}
 
 		/// <summary>
-		/// The last depth of a level, as the LAS file gives it.
+		/// The depth of a level's last row, as the LAS file gives it.
 		/// </summary>
 		public static double StopDepth(DataSet data)
 		{
-			return data.XOffset + data.Values.Count * data.XSpacing + data.TrueOffset;
+			return data.XOffset + (data.Values.Count - 1) * data.XSpacing + data.TrueOffset;
 		}
 
 		private string FormatField(string prefix, int max, string suffix = "")

@@ -157,6 +157,7 @@ namespace DataInterpolator.Model
                 serial.Serialize(stream, this);
             }
 
+            Filename = filename;
             UnsavedChanges = false;
         }
 

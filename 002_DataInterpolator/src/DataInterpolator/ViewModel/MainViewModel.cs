@@ -226,6 +226,8 @@ namespace DataInterpolator.ViewModel {
             _DataService.SetBotFormation(Settings.Default.BotFormationTitle);
             _DataService.SetWindow(Settings.Default.WindowStart, Settings.Default.WindowEnd);
 
+            // The panels hold a list, and partial updates refresh its view, before a database loads
+            WellData = new MultiSelectBindingList<WellVMO>();
             Messenger.Default.Register<RequestDataMessage>(this, ComponentRequestData);
 
             _DataService.WellDataUpdated += _DataService_WellDataUpdated;
@@ -399,7 +401,13 @@ namespace DataInterpolator.ViewModel {
         }));
 
         private RelayCommand _ExitCommand;
-        public RelayCommand ExitCommand => _ExitCommand ?? (_ExitCommand = new RelayCommand(() => {
+        public RelayCommand ExitCommand => _ExitCommand ?? (_ExitCommand = new RelayCommand(() => Exit()));
+
+        /// <summary>
+        /// Offers to save unsaved changes, then shuts the program down.
+        /// </summary>
+        /// <returns>False when the user cancels.</returns>
+        private bool Exit() {
             if (_DataService.UnsavedChanges()) {
                 MessageBoxResult result = MessageBox.Show("You have unsaved changes in the database. Would you like to save the database before exiting?",
                     "Unsaved Changes", MessageBoxButton.YesNoCancel, MessageBoxImage.Exclamation);
@@ -407,14 +415,15 @@ namespace DataInterpolator.ViewModel {
                 if (result == MessageBoxResult.Yes)
                     _DataService.SaveDatabaseFile(false);
                 else if (result == MessageBoxResult.Cancel)
-                    return;
+                    return false;
             }
 
             Application.Current.Shutdown();
-        }));
+            return true;
+        }
 
         private RelayCommand<System.ComponentModel.CancelEventArgs> _ClosingCommand;
-        public RelayCommand<System.ComponentModel.CancelEventArgs> ClosingCommand => _ClosingCommand ?? (_ClosingCommand = new RelayCommand<System.ComponentModel.CancelEventArgs>((System.ComponentModel.CancelEventArgs args) => ExitCommand.Execute(null)));
+        public RelayCommand<System.ComponentModel.CancelEventArgs> ClosingCommand => _ClosingCommand ?? (_ClosingCommand = new RelayCommand<System.ComponentModel.CancelEventArgs>((System.ComponentModel.CancelEventArgs args) => args.Cancel = !Exit()));
 
 
         private RelayCommand _RefreshPlotCommand;

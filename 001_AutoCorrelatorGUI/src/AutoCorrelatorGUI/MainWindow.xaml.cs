@@ -15,7 +15,7 @@ namespace AutoCorrelatorGUI
 
         private void Wells_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            WellList.InternalWellData?.SetSelectedItems(WellListBox.SelectedItems);
+            WellList.InternalWellData.SetSelectedItems(WellListBox.SelectedItems);
         }
 
         private void ShowSelected_Click(object sender, RoutedEventArgs e)

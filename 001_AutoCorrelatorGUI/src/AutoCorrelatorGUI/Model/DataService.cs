@@ -72,7 +72,7 @@ namespace AutoCorrelatorGUI.Model
             }
 
             Recalculate();
-            WellDataUpdated?.Invoke(UpdateTypes.Full);
+            OnWellDataUpdated(UpdateTypes.Full);
 
             if (badLines.Count > 0)
             {
@@ -96,7 +96,7 @@ namespace AutoCorrelatorGUI.Model
             {
                 OnExceptionOccurred("Error occurred while comparing wells", ex);
             }
-            OnWellDataUpdated();
+            OnWellDataUpdated(UpdateTypes.Output);
         }
 
         /// <summary>
@@ -181,7 +181,7 @@ namespace AutoCorrelatorGUI.Model
         private void OnOptionChanged(UpdateTypes updateType)
         {
             Recalculate();
-            WellDataUpdated?.Invoke(updateType);
+            OnWellDataUpdated(updateType);
         }
 
         /// <summary>
@@ -223,9 +223,9 @@ namespace AutoCorrelatorGUI.Model
                 well.Comparison.Calc(well, compareWell);
         }
 
-        private void OnWellDataUpdated()
+        private void OnWellDataUpdated(UpdateTypes updateType)
         {
-            WellDataUpdated?.Invoke(UpdateTypes.Output);
+            WellDataUpdated?.Invoke(updateType);
         }
 
         /// <summary>

@@ -51,9 +51,6 @@ namespace AutoCorrelatorGUI.ViewModel
                 return;
             }
 
-            if (WellDataView == null)
-                return;
-
             WellDataView.Refresh();
             Messenger.Default.Send(new DataUpdateMessage(DataUpdateTypes.Output));
             Messenger.Default.Send(new DataUpdateMessage(DataUpdateTypes.Transform));
@@ -80,9 +77,6 @@ namespace AutoCorrelatorGUI.ViewModel
 
         private void ComponentRequestData(RequestDataMessage request)
         {
-            if (WellDataView == null)
-                return;
-
             request.RequestData(new FullRefreshMessage(WellDataView));
         }
 

@@ -27,7 +27,7 @@ namespace DataInterpolator.View
 
         private void Wells_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ((DatabaseViewModel)DataContext).InternalWellData?.SetSelectedItems(((DataGrid)sender).SelectedItems);
+            ((DatabaseViewModel)DataContext).InternalWellData.SetSelectedItems(((DataGrid)sender).SelectedItems);
         }
     }
 }

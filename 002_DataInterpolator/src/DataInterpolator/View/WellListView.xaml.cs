@@ -15,7 +15,7 @@ namespace DataInterpolator.View
 
         private void Wells_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ViewModel.InternalWellData?.SetSelectedItems(((ListBox)sender).SelectedItems);
+            ViewModel.InternalWellData.SetSelectedItems(((ListBox)sender).SelectedItems);
         }
 
         private void ShowSelected_Click(object sender, RoutedEventArgs e)

@@ -85,6 +85,26 @@ namespace DataInterpolator.Tests
         }
 
         [Fact]
+        public void ALoadWhoseWindowHoldsNoSamplesIsReportedAndLaterUpdatesArrive()
+        {
+            var service = TestLogs.TwoWellService();
+            var file = Path.Combine(TestLogs.Folder, "window.xml");
+            new WellDatabase { WellList = Wells(service).ToArray() }.Save(file);
+            service.SetWindow(10000, 20000);
+            service.SetLeftWell("A");
+            service.SetRightWell("B");
+            var messages = Messages(service);
+            var updates = new List<PartialUpdateTypes>();
+            service.WellDataUpdated += updates.Add;
+
+            Assert.True(service.LoadDatabaseFile(file));
+            Assert.Contains(messages, m => m.Contains("No DT1 data points"));
+            Assert.Equal(PartialUpdateTypes.Full, Assert.Single(updates));
+            service.SetTopFormation("TopA");
+            Assert.Equal(PartialUpdateTypes.Analysis, updates.Last());
+        }
+
+        [Fact]
         public void RemoveWellsAndNewDatabaseEmptyTheList()
         {
             var service = TestLogs.TwoWellService();

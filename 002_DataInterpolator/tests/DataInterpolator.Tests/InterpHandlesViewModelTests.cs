@@ -9,7 +9,7 @@ namespace DataInterpolator.Tests
     public class InterpHandlesViewModelTests
     {
         private readonly PlotModel _Plot = new PlotModel();
-        private readonly LinearAxis _Middle = new LinearAxis { Key = "Middle", Position = AxisPosition.Top, Minimum = 0.49, Maximum = 3.51 };
+        private readonly LinearAxis _Middle = new LinearAxis { Key = "Middle", Position = AxisPosition.Top, StartPosition = 0.2, EndPosition = 0.8, Minimum = 0.49, Maximum = 3.51 };
         private readonly LinearAxis _Depth = new LinearAxis { Position = AxisPosition.Left, Minimum = 0, Maximum = 100 };
         private readonly InterpHandlesViewModel _Handles;
 
@@ -51,12 +51,28 @@ namespace DataInterpolator.Tests
         }
 
         [Fact]
-        public void DoubleRightClickRemovesAHandle()
+        public void DoubleRightClickRemovesAHandleThatUndoRestores()
+        {
+            Click(OxyMouseButton.Left, 2, 2, 30);
+            Click(OxyMouseButton.Left, 2, 2, 50);
+            Assert.Equal("30-30 50-50", Pairs());
+            Click(OxyMouseButton.Right, 2, 3.5, 50);
+            Assert.Equal("30-30", Pairs());
+
+            _Handles.Undo();
+            Assert.Equal("30-30 50-50", Pairs());
+        }
+
+        [Fact]
+        public void PressingTheRightEndOfTheMiddleLineDragsOnlyItsRightEnd()
         {
             Click(OxyMouseButton.Left, 2, 2, 50);
-            Assert.Equal("50-50", Pairs());
-            Click(OxyMouseButton.Right, 2, 3.5, 50);
-            Assert.Equal("", Pairs());
+            // On the line's right end, clear of the right square and of the right well's line
+            var press = new ScreenPoint(At(3.5, 50).X - 9.5, At(3.5, 50).Y);
+            _Plot.HandleMouseDown(this, new OxyMouseDownEventArgs { ChangedButton = OxyMouseButton.Left, ClickCount = 1, Position = press });
+            _Plot.HandleMouseMove(this, new OxyMouseEventArgs { Position = new ScreenPoint(press.X, _Depth.Transform(80)) });
+            _Plot.HandleMouseUp(this, new OxyMouseEventArgs { Position = new ScreenPoint(press.X, _Depth.Transform(80)) });
+            Assert.Equal("50-80", Pairs());
         }
     }
 }

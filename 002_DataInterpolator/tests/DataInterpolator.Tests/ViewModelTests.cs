@@ -54,6 +54,22 @@ namespace DataInterpolator.Tests
         }
 
         [Fact]
+        public void WithoutIndexedLogsTheInterpolationPlotIsClearedWithoutAnError()
+        {
+            var service = TestLogs.TwoWellService();
+            service.SetZeroRef("KB");
+            var interpolation = new InterpolationViewModel(service);
+            interpolation.LeftWellTitle = "A";
+            interpolation.RightWellTitle = "B";
+            var messages = new List<string>();
+            service.StatusMessage += messages.Add;
+
+            Messenger.Default.Send(new PartialUpdateMessage(PartialUpdateTypes.Interp));
+            Assert.Empty(messages);
+            Assert.Empty(interpolation.PlotViewModel.Series);
+        }
+
+        [Fact]
         public void IsoPlotFormationChoicesStartFromAndAreSavedToTheSettings()
         {
             var service = TestLogs.TwoWellService();

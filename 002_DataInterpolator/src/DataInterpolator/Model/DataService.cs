@@ -701,7 +701,14 @@ namespace DataInterpolator.Model
         private void OnFullRefresh()
         {
             _IsRefreshing = true;
-            OnInputChanged();
+            try
+            {
+                OnInputChanged();
+            }
+            catch (Exception ex)
+            {
+                OnExceptionOccurred("Error occurred while refreshing well data", ex);
+            }
             if(WellDataUpdated != null)
             {
                 WellDataUpdated(PartialUpdateTypes.Full);

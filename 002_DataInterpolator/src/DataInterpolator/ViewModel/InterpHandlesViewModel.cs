@@ -134,6 +134,7 @@ namespace DataInterpolator.ViewModel
                                                }
 
                                                RefreshInterpVM(null);
+                                               UpdateUndoList();
                                            };
 
             pairVM.ValueChanged += PairVM_ValueChanged;

@@ -124,7 +124,7 @@ namespace DataInterpolator.ViewModel
       if(sender == _LeftAnnotation || sender == _LeftPoint)
         State = ActiveStates.Left;
       else if(sender == _MiddleAnnotation)
-        State = ActiveStates.Left | ((e.HitTestResult.Index == 2) ? ActiveStates.None : ActiveStates.Left) |
+        State = ((e.HitTestResult.Index == 2) ? ActiveStates.None : ActiveStates.Left) |
                 (e.HitTestResult.Index == 1 ? ActiveStates.None : ActiveStates.Right);
       else if(sender == _RightAnnotation || sender == _RightPoint)
         State = ActiveStates.Right;

@@ -278,7 +278,8 @@ namespace DataInterpolator.ViewModel
         {
             List<string> visibleWells = new List<string>();
             foreach (var item in _InternalWellData)
-                visibleWells.Add(item.Title);
+                if (item.Visible)
+                    visibleWells.Add(item.Title);
 
             string currLeftWell = LeftWellTitle;
             string currRightWell = RightWellTitle;
@@ -334,8 +335,6 @@ namespace DataInterpolator.ViewModel
                     _LeftAxis.Shift = leftTrueOffset;
                 if (_RightAxis != null)
                     _RightAxis.Shift = rightTrueOffset;
-                _Handles.XOffset = left.XOffset;
-                _Handles.XScale = left.XSpacing;
                 double minX = double.MaxValue, maxX = double.MinValue;
                 double minY = double.MaxValue, maxY = double.MinValue;
                 GetBounds(new List<DataSet>() { left, right }, out minX, out maxX, out minY, out maxY);
@@ -356,6 +355,8 @@ namespace DataInterpolator.ViewModel
                 }
                 if (left != null)
                 {
+                    _Handles.XOffset = left.XOffset;
+                    _Handles.XScale = left.XSpacing;
                     _Handles.LeftBounds = new Tuple<int, int>(left.FirstValidIdx, left.LastValidIdx);
                     var series = GenerateSeries(left, 1, 0);
                     series.XAxisKey = __LeftKey;

@@ -95,11 +95,16 @@ namespace DataInterpolator.ViewModel
         void AnnotationMouseMove(object sender, OxyMouseEventArgs e)
         {
             var p = (sender as Annotation).InverseTransform(e.Position);
-            if (_LeftActive)
+            if (_LeftActive && _RightActive)
+            {
+                var dy = p.Y - _LastPoint.Y;
+                SetValues(InterpolationPair.Left + dy, InterpolationPair.Right + dy);
+            }
+            else if (_LeftActive)
             {
                 SetValues(p.Y, InterpolationPair.Right);
             }
-            if (_RightActive)
+            else if (_RightActive)
             {
                 SetValues(InterpolationPair.Left, p.Y);
             }

@@ -44,7 +44,7 @@ namespace AutoCorrelatorGUI.Model
 		public string Format { get; set; }
 		public string ToolTip { get; set; }
 
-		public const string IsExpandedPropertyName = "Expanded";
+		public const string ExpandedPropertyName = "Expanded";
 		bool _Expanded;
         [XmlAttribute()]
 		public bool Expanded
@@ -61,7 +61,7 @@ namespace AutoCorrelatorGUI.Model
 
 				_Expanded = value;
 
-				RaisePropertyChanged(IsExpandedPropertyName);
+				RaisePropertyChanged(ExpandedPropertyName);
 			}
 		}
 

@@ -17,9 +17,9 @@ namespace AutoCorrelatorGUI.Model
 	public class StatsColumnManager : ObservableObject
 	{
 		//Based on ColumnManager
-		public static System.ComponentModel.BindingList<StatsColumnItem> Generate()
+		public static BindingList<StatsColumnItem> Generate()
 		{
-            System.ComponentModel.BindingList<StatsColumnItem> ret = new System.ComponentModel.BindingList<StatsColumnItem>();
+            BindingList<StatsColumnItem> ret = new BindingList<StatsColumnItem>();
 
             ret.Add(
             new StatsColumnItem("All", "", "")

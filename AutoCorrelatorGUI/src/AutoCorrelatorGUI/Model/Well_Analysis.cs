@@ -38,7 +38,7 @@ namespace AutoCorrelatorGUI.Model {
 		    troughHz = _TroughsHzArr;
         }
 
-        internal void Calc(Well_Output output, double _IntervalTimeMS)
+        internal void Calc(Well_Output output, double intervalTimeMS)
         {
             IList<DataPoint> outputData = output.Data;
             ZeroCrossings = 0;
@@ -64,7 +64,7 @@ namespace AutoCorrelatorGUI.Model {
 
             double prev_val = Peak0Val, prev_diff = 0;
             int count_peak = 1, count_trough = 1;
-            double intervaltime = _IntervalTimeMS / 1000; //Sample Interval in seconds
+            double intervaltime = intervalTimeMS / 1000; //Sample Interval in seconds
 
             for (int i = maxAmplitude + 1; i < outputData.Count; i++)
             {

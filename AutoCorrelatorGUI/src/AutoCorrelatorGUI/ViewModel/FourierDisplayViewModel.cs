@@ -205,7 +205,7 @@ namespace AutoCorrelatorGUI.ViewModel
 
         private double _FreqSpacing = 1;
 
-        public const string NormalizationChoicePropertyName = "NormalizationChoice";
+        public const string LineStyleChoicePropertyName = "LineStyleChoice";
         private FourierLineStyles _LineStyleChoice = FourierLineStyles.StairStep;
         public IEnumerable<KeyValuePair<Enum, string>> LineStyleOptionList
         {
@@ -227,7 +227,7 @@ namespace AutoCorrelatorGUI.ViewModel
                     return;
                 }
                 _LineStyleChoice = value;
-                RaisePropertyChanged(NormalizationChoicePropertyName);
+                RaisePropertyChanged(LineStyleChoicePropertyName);
 
                 CreateAllSeries();
                 SyncAllProps();

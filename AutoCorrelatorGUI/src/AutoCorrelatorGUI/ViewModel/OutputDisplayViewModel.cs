@@ -29,7 +29,7 @@ namespace AutoCorrelatorGUI.ViewModel
                     Converter = new ColorToBrushConverter()
                 }));
 
-            OutputDataColumnCollection = new System.Collections.ObjectModel.ObservableCollection<DataGridColumn>();
+            OutputDataColumnCollection = new ObservableCollection<DataGridColumn>();
 
             OutputDataColumnCollection.Add(new DataGridTextColumn
             {

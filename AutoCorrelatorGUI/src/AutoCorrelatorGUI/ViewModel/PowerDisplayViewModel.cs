@@ -72,7 +72,7 @@ namespace AutoCorrelatorGUI.ViewModel
             SyncAllProps();
         }
 
-        private static OxyPlot.MarkerType[] _MarkerPalette = new[] { MarkerType.Circle, MarkerType.Square, MarkerType.Diamond, MarkerType.Triangle };
+        private static MarkerType[] _MarkerPalette = new[] { MarkerType.Circle, MarkerType.Square, MarkerType.Diamond, MarkerType.Triangle };
 
         private void CreateAllSeries()
         {

@@ -26,7 +26,7 @@ namespace AutoCorrelatorGUI.ViewModel
 
         private static MarkerType[] _MarkerPalette = new MarkerType[]
         {
-            OxyPlot.MarkerType.Circle, OxyPlot.MarkerType.Square, OxyPlot.MarkerType.Diamond, OxyPlot.MarkerType.Triangle
+            MarkerType.Circle, MarkerType.Square, MarkerType.Diamond, MarkerType.Triangle
         };
 
         public WaveletDisplayViewModel()
@@ -43,8 +43,8 @@ namespace AutoCorrelatorGUI.ViewModel
             {
                 Position = AxisPosition.Bottom,
                 Key = "xAxis",
-                MajorGridlineStyle = OxyPlot.LineStyle.Solid,
-                MinorGridlineStyle = OxyPlot.LineStyle.None,
+                MajorGridlineStyle = LineStyle.Solid,
+                MinorGridlineStyle = LineStyle.None,
                 IntervalLength = 50,
                 MinorStep = 100,
                 Title = "DWT Coefficient"
@@ -54,8 +54,8 @@ namespace AutoCorrelatorGUI.ViewModel
             {
                 Position = AxisPosition.Left,
                 Key = "yAxis",
-                MajorGridlineStyle = OxyPlot.LineStyle.Solid,
-                MinorGridlineStyle = OxyPlot.LineStyle.None,
+                MajorGridlineStyle = LineStyle.Solid,
+                MinorGridlineStyle = LineStyle.None,
                 IntervalLength = 50,
                 MinorStep = 100,
                 Title = "Amplitude"

@@ -115,7 +115,7 @@ namespace DataInterpolator.Model
                 throw new System.IO.FileNotFoundException("Could not find file: " + filename);
             }
 
-            System.Xml.Serialization.XmlSerializer serial = new System.Xml.Serialization.XmlSerializer(typeof(WellDatabase));
+            XmlSerializer serial = new XmlSerializer(typeof(WellDatabase));
 
             using(var stream = new System.IO.FileStream(filename, System.IO.FileMode.Open))
             {
@@ -150,7 +150,7 @@ namespace DataInterpolator.Model
                 throw new System.IO.FileNotFoundException("No filename specified");
             }
 
-            System.Xml.Serialization.XmlSerializer serial = new System.Xml.Serialization.XmlSerializer(typeof(WellDatabase));
+            XmlSerializer serial = new XmlSerializer(typeof(WellDatabase));
 
             using (var stream = new System.IO.FileStream(filename, System.IO.FileMode.Create))
             {

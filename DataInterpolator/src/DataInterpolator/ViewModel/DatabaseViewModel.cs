@@ -226,7 +226,7 @@ namespace DataInterpolator.ViewModel
 
                                                                                             if( dialog.FileNames.Length > 0 )
                                                                                             {
-                                                                                                Properties.Settings.Default.PrevLogFolder = System.IO.Path.GetDirectoryName(dialog.FileNames[0]);
+                                                                                                Properties.Settings.Default.PrevLogFolder = Path.GetDirectoryName(dialog.FileNames[0]);
                                                                                             }
 
                                                                                             _DataService.ImportLogFiles(dialog.FileNames);

@@ -36,7 +36,7 @@ namespace DataInterpolator.ViewModel
             PlotViewModel = plotModel;
             foreach (var axis in PlotViewModel.Axes)
             {
-                if (axis.Key == "Middle")
+                if (axis.Key == InterpolationViewModel.__MiddleKey)
                 {
                     _TopMiddle = axis as LinearAxis;
                     break;
@@ -148,7 +148,7 @@ namespace DataInterpolator.ViewModel
             }
         }
 
-        private void PairVM_StateChanged(InterpPairVMO vm, InterpPairVMO.ActiveStates arg2)
+        private void PairVM_StateChanged(InterpPairVMO vm, InterpPairVMO.ActiveStates previousState)
         {
             if (vm.State == InterpPairVMO.ActiveStates.None)
             {

@@ -38,24 +38,24 @@ namespace DataInterpolator.ViewModel
       _PlotViewModel = plotViewModel;
       Pair = interpPair;
 
-      _LeftAnnotation.XAxisKey = "Left";
+      _LeftAnnotation.XAxisKey = InterpolationViewModel.__LeftKey;
       _LeftAnnotation.Type = LineAnnotationType.Horizontal;
       _LeftAnnotation.TextHorizontalAlignment = HorizontalAlignment.Left;
       _LeftAnnotation.TextPadding = .1;
       _LeftAnnotation.FontSize = 16;
       _LeftAnnotation.FontWeight = 1.5;
 
-      _LeftPoint.XAxisKey = "Middle";
+      _LeftPoint.XAxisKey = InterpolationViewModel.__MiddleKey;
       _LeftPoint.Shape = MarkerType.Square;
       _LeftPoint.Size = 5;
-      _MiddleAnnotation.XAxisKey = "Middle";
+      _MiddleAnnotation.XAxisKey = InterpolationViewModel.__MiddleKey;
       _MiddleAnnotation.HeadLength = 0;
       _MiddleAnnotation.HeadWidth = 0;
-      _RightPoint.XAxisKey = "Middle";
+      _RightPoint.XAxisKey = InterpolationViewModel.__MiddleKey;
       _RightPoint.Shape = MarkerType.Square;
       _RightPoint.Size = 5;
 
-      _RightAnnotation.XAxisKey = "Right";
+      _RightAnnotation.XAxisKey = InterpolationViewModel.__RightKey;
       _RightAnnotation.Type = LineAnnotationType.Horizontal;
       _RightAnnotation.TextHorizontalAlignment = HorizontalAlignment.Center;
       _RightAnnotation.TextLinePosition = .5;
@@ -141,8 +141,8 @@ namespace DataInterpolator.ViewModel
       var deltaVal = plotData.Y - _PrevVertVal;
       if(Math.Abs(deltaVal) > 0)
       {
-        _PrevHorizVal = (plotData.X - .49)/
-                        (Settings.Default.InterpolationLevels + .51 - .49);
+        _PrevHorizVal = (plotData.X - InterpolationViewModel.__MiddleAxisMinPad)/
+                        (Settings.Default.InterpolationLevels + InterpolationViewModel.__MiddleAxisMaxPad - InterpolationViewModel.__MiddleAxisMinPad);
 
         if(ValueChanged != null)
           ValueChanged(this, deltaVal);

@@ -281,13 +281,11 @@ namespace DataInterpolator.ViewModel
                 if (item.Visible)
                     visibleWells.Add(item.Title);
 
-            string currLeftWell = LeftWellTitle;
-            string currRightWell = RightWellTitle;
             WellTitleChoices = new BindingList<string>(visibleWells.ToList());
-            int currLeftIdx = System.Math.Max(WellTitleChoices.IndexOf(LeftWellTitle), 0);
+            int currLeftIdx = Math.Max(WellTitleChoices.IndexOf(LeftWellTitle), 0);
             int rightIdx = currLeftIdx + 1;
             if (WellTitleChoices.Contains(RightWellTitle))
-                rightIdx = System.Math.Max(WellTitleChoices.IndexOf(RightWellTitle), 0);
+                rightIdx = Math.Max(WellTitleChoices.IndexOf(RightWellTitle), 0);
             if (WellTitleChoices.Count >= currLeftIdx + 1)
                 LeftWellTitle = WellTitleChoices[currLeftIdx];
             else
@@ -310,10 +308,10 @@ namespace DataInterpolator.ViewModel
                 {
                     hadValid = true;
 
-                    minX = System.Math.Min(minX, sets[i].MinValues);
-                    maxX = System.Math.Max(maxX, sets[i].MaxValues);
-                    minY = System.Math.Min(minY, sets[i].MinX);
-                    maxY = System.Math.Max(maxY, sets[i].MaxX);
+                    minX = Math.Min(minX, sets[i].MinValues);
+                    maxX = Math.Max(maxX, sets[i].MaxValues);
+                    minY = Math.Min(minY, sets[i].MinX);
+                    maxY = Math.Max(maxY, sets[i].MaxX);
                 }
             }
             if (!hadValid)
@@ -392,7 +390,7 @@ namespace DataInterpolator.ViewModel
                         series.XScale = 1.0 / xScale;
                         series.XShift = -i * series.XScale - series.XScale + limit;
                         series.YShift = ((i + 1) / (interp.Count + 1.0)) * (_RightAxis.Shift - _LeftAxis.Shift) + _LeftAxis.Shift;
-                        series.Title = String.Format("{0:P1} Interpolation", ((double)(i + 1.0) / (interp.Count + 1.0)));
+                        series.Title = String.Format("{0:P1} Interpolation", (i + 1.0) / (interp.Count + 1.0));
                         PlotViewModel.Series.Add(series);
                     }
                 }
@@ -441,7 +439,7 @@ namespace DataInterpolator.ViewModel
             _MiddleRect.Fill = OxyColor.FromRgb(245, 245, 245);
             _MiddleRect.Layer = AnnotationLayer.BelowAxes;
             _MiddleRect.XAxisKey = __MiddleKey;
-            _MiddleRect.MaximumX = 0.51 + 10;
+            _MiddleRect.MaximumX = __MiddleAxisMaxPad + 10;
             _MiddleRect.MinimumX = __MiddleAxisMinPad;
             PlotViewModel.Annotations.Add(_MiddleRect);
 

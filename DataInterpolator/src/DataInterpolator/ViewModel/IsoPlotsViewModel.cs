@@ -17,7 +17,7 @@ namespace DataInterpolator.ViewModel
     public class IsoPlotsViewModel : GalaSoft.MvvmLight.ViewModelBase
     {
         #region Fields
-        private readonly DataInterpolator.Model.IDataService _DataService;
+        private readonly IDataService _DataService;
         MultiSelectBindingList<WellVMO> _InternalWellData;
 
 
@@ -38,7 +38,7 @@ namespace DataInterpolator.ViewModel
         #endregion
 
         #region Constructors
-        public IsoPlotsViewModel(DataInterpolator.Model.IDataService dataService)
+        public IsoPlotsViewModel(IDataService dataService)
         {
             Stats = new IsoPlotStatsVMO();
 
@@ -331,17 +331,17 @@ namespace DataInterpolator.ViewModel
             //if any visible well does NOT contain the formation, this means it does not apply
             for (int i = 0; i < formationsInVisibleWells.Count; i++)
             {
-                bool hasFalseWell = false;
+                bool missingInAWell = false;
                 foreach(var well in _InternalWellData)
                 {
                     if (well.Visible && !well.TopsData.Contains(formationsInVisibleWells[i]))
                     {
-                        hasFalseWell = true;
+                        missingInAWell = true;
                         break;
                     }
                 }
 
-                if (!hasFalseWell)
+                if (!missingInAWell)
                 {
                     options.Add(formationsInVisibleWells[i]);
                 }
@@ -591,14 +591,11 @@ namespace DataInterpolator.ViewModel
             double ssdX = (count * sumOfXSq) - (sumOfX * sumOfX);
             double ssdY = (count * sumOfYSq) - (sumOfY * sumOfY);
 
-            double resulta = ((count * sCo) - (sumOfX * sumOfY)) / Math.Sqrt(ssdX * ssdY);
+            double correlation = ((count * sCo) - (sumOfX * sumOfY)) / Math.Sqrt(ssdX * ssdY);
 
-            rsquared = resulta * resulta;
-            double y_intercept = sumOfY / count - ((sumCodeviates / ssX) * sumOfX / count);
-            double slope2 = sumCodeviates / ssX;
-
-            yintercept = y_intercept;
-            slope = slope2;
+            rsquared = correlation * correlation;
+            yintercept = sumOfY / count - ((sumCodeviates / ssX) * sumOfX / count);
+            slope = sumCodeviates / ssX;
         }
         #endregion
 

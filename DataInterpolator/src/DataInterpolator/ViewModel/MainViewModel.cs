@@ -348,17 +348,17 @@ namespace DataInterpolator.ViewModel {
             windowNames.Add("LogStart");
 
             for (int i = 0; i < formationNames.Count; i++) {
-                bool addAlways = false;
+                bool missingInAWell = false;
 
                 // If any well does not have this formation, then skip
                 foreach (WellVMO vmo in _WellData) {
                     if (vmo.Visible && !vmo.TopsData.Contains(formationNames[i])) {
-                        addAlways = true;
+                        missingInAWell = true;
                         break;
                     }
                 }
 
-                if (!addAlways) {
+                if (!missingInAWell) {
                     zeroNames.Add(formationNames[i]);
                     windowNames.Add(formationNames[i]);
                 }
@@ -422,8 +422,8 @@ namespace DataInterpolator.ViewModel {
             return true;
         }
 
-        private RelayCommand<System.ComponentModel.CancelEventArgs> _ClosingCommand;
-        public RelayCommand<System.ComponentModel.CancelEventArgs> ClosingCommand => _ClosingCommand ?? (_ClosingCommand = new RelayCommand<System.ComponentModel.CancelEventArgs>((System.ComponentModel.CancelEventArgs args) => args.Cancel = !Exit()));
+        private RelayCommand<CancelEventArgs> _ClosingCommand;
+        public RelayCommand<CancelEventArgs> ClosingCommand => _ClosingCommand ?? (_ClosingCommand = new RelayCommand<CancelEventArgs>(args => args.Cancel = !Exit()));
 
 
         private RelayCommand _RefreshPlotCommand;

@@ -127,6 +127,11 @@ namespace AutoCorrelatorGUI.Tests
             Assert.Equal(-2, analysis.Trough2Val);
             Assert.Equal(1000 / 24.0, analysis.Trough2Hz, 9);
             Assert.Equal(0, analysis.Peak2Val);
+
+            // Flat peaks are no turning points, so troughs follow troughs: the first four are kept
+            well = Load(false, "W,9,0,5,5,1,5,5,2,5,5,3,5,5,4,5,5,6,7").Single();
+            Assert.Empty(_Messages);
+            Assert.Equal(new[] { 0.0, 1, 2, 3 }, new[] { well.Analysis.Trough1Val, well.Analysis.Trough2Val, well.Analysis.Trough3Val, well.Analysis.Trough4Val });
         }
 
         [Fact]

@@ -163,8 +163,8 @@ namespace AutoCorrelatorGUI.Model
 		{
 			if (e.ListChangedType == ListChangedType.ItemAdded)
 				((BindingList<StatsColumnItem>)sender)[e.NewIndex].CheckedChanged += Items_CheckedChanged;
-			else if (e.ListChangedType == ListChangedType.ItemDeleted)
-				((BindingList<StatsColumnItem>)sender)[e.NewIndex].CheckedChanged -= Items_CheckedChanged;
+			else if (e.ListChangedType == ListChangedType.ItemDeleted && Columns != null)
+				SyncColumns(); //The deleted item is already out of the list: drop its columns
 		}
 
 		public const string ColumnsPropertyName = "Columns";
@@ -232,7 +232,7 @@ namespace AutoCorrelatorGUI.Model
 			var inputData = FindItem("Input Data", Items);
 
 			//Remove extra rows
-			while (inputData.Children.Count > inCount + 1)
+			while (inputData.Children.Count > inCount)
 				inputData.Children.RemoveAt(inputData.Children.Count - 1);
 
 			//Add new rows

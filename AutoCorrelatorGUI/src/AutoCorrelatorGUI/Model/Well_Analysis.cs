@@ -77,13 +77,13 @@ namespace AutoCorrelatorGUI.Model {
 
                 if (count_peak < 5 && diff*prev_diff < 0)
                 {
-                    if (diff > 0)
+                    if (diff > 0 && count_trough < 5)
                     {
                         _TroughsValArr[count_trough] = prev_val;
                         _TroughsHzArr[count_trough] = 1/(2*(i - 1 - maxAmplitude) * intervaltime);
                         count_trough++;
                     }
-                    else
+                    else if (diff < 0)
                     {
                         _PeakValArr[count_peak] = prev_val;
                         _PeakHzArr[count_peak] = 1/(2*(i - 1 - maxAmplitude) * intervaltime);

@@ -44,6 +44,11 @@ namespace DataInterpolator.Tests
             Assert.Equal("TopA", well.Tops.Formations.Single().Name);
             Assert.Contains(messages, m => m.Contains("bad.log"));
             Assert.True(service.UnsavedChanges());
+
+            var noVelocity = TestLogs.WriteLog("NoVelocity", 0);
+            File.WriteAllText(noVelocity, File.ReadAllText(noVelocity).Replace("          10000", "       -9999.25"));
+            service.ImportLogFiles(new[] { noVelocity, TestLogs.WriteTops("NoVelocity", TestLogs.Top("TopA", 1050, 0.11)) });
+            Assert.Contains("Unable to find first velocity value for well: NoVelocity", messages.Last());
         }
 
         [Fact]
@@ -169,6 +174,13 @@ namespace DataInterpolator.Tests
 
             service.SetBotFormation("Unknown");
             Assert.Equal(0, iso.IsoPach);
+
+            // A top at the KB, where the extrapolated log starts, keeps the time of the tops file
+            var messages = Messages(service);
+            var well = Wells(service).First(w => w.Title == "A");
+            service.UpdateWell(well.ID, w => { w.Tops.Formations.Add(new Well_Formation { Name = "Surface", Depth = 0, Time = 0.02 }); return true; });
+            Assert.Empty(messages);
+            Assert.Equal(20, well.ExtrapolatedData.RefValues["Surface"].Time, 9);
         }
 
         [Fact]
@@ -188,6 +200,10 @@ namespace DataInterpolator.Tests
             Assert.Equal(3, levels.Count);
             for (int level = 0; level < 3; level++)
                 Assert.Equal(TestLogs.DT(12) + 5 * (level + 1), levels[level].Values[12], 1e-6);
+
+            var messages = Messages(service);
+            service.SetSamplingDistance(-5);
+            Assert.Contains("Check the sign on the Sampling Distance", messages.Single());
         }
 
         [Fact]

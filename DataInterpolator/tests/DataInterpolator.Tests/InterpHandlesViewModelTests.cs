@@ -64,6 +64,19 @@ namespace DataInterpolator.Tests
         }
 
         [Fact]
+        public void DoubleRightClickStartsNoDrag()
+        {
+            var pair = new InterpPairVMO(_Plot, new DataInterpolator.Model.InterpPair { Left = 50, Right = 50 });
+            pair.Refresh(0, 1);
+            Render();
+            var removals = 0;
+            pair.DoubleRightClick += () => removals++;
+            Click(OxyMouseButton.Right, 2, 3.5, 50);
+            Assert.Equal(1, removals);
+            Assert.Equal(InterpPairVMO.ActiveStates.None, pair.State);
+        }
+
+        [Fact]
         public void PressingTheRightEndOfTheMiddleLineDragsOnlyItsRightEnd()
         {
             Click(OxyMouseButton.Left, 2, 2, 50);

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
+using DataInterpolator.Model;
 using DataInterpolator.Utility;
 using DataInterpolator.ViewModel;
 using Xunit;
@@ -33,6 +35,28 @@ namespace DataInterpolator.Tests
 
             stats.Update(new List<double>());
             Assert.Equal(0, stats.Mean);
+
+            // Kurtosis needs four values, skewness three, variance two: below that they stay 0
+            stats.Update(new List<double> { 1, 2, 6 });
+            Assert.Equal(new[] { 7.0, 0 }, new[] { stats.Variance, stats.Kurtosis });
+            Assert.Equal(1.4579, stats.Skewness, 4);
+            stats.Update(new List<double> { 5, 7 });
+            Assert.Equal(new[] { 2.0, 0, 0 }, new[] { stats.Variance, stats.Skewness, stats.Kurtosis });
+            stats.Update(new List<double> { 5 });
+            Assert.Equal(new[] { 0.0, 0, 0 }, new[] { stats.StdDev, stats.StdError, stats.Kurtosis });
+        }
+
+        [Fact]
+        public void InputFileReadsABlankOrUnreadableCellAsUnknown()
+        {
+            var file = Path.Combine(TestLogs.Folder, "input.txt");
+            string Row(string time, string depth, string dt) => time.PadLeft(10) + depth.PadLeft(15) + dt.PadLeft(15);
+            File.WriteAllLines(file, new[] { "", "", "", "", "", "", "TIME".PadRight(10) + "DEPTH".PadRight(15) + "DT1".PadRight(15), "", "", "",
+                Row("100", "1000", "90"), Row("102", "1005", ""), Row("104", "1010", "n/a"), Row("106", "1015", "93") });
+            var input = new InputFile(file);
+            input.ParseFile();
+            Assert.Equal(new[] { -1000.0, -1005, -1010, -1015 }, input.RowData);
+            Assert.Equal(new[] { 90, double.NaN, double.NaN, 93 }, input.ColumnData[0]);
         }
 
         [Fact]

@@ -824,7 +824,7 @@ namespace DataInterpolator.Model
                         +"result in decreasing values. Check the sign on the Sampling Distance");
                 }
             }
-            catch (Exception)
+            catch (InvalidOperationException)
             {
                 throw new Exception("No DT1 data points for interpolation were found with the "
                     +"selected Window and Zero Reference. Consider changing the Window Min and Max.");

@@ -124,7 +124,8 @@ namespace DataInterpolator.Model
 				for (int c = 0; c < colVals.Length; c++)
 				{
 					double val = double.NaN;
-					double.TryParse(colVals[c], out val);
+					if (!double.TryParse(colVals[c], out val))
+						val = double.NaN;
 
 					//  Substitute NaNs for unknown values
 					if (val == -9999.25)

@@ -49,7 +49,7 @@ namespace DataInterpolator.Model
             double time = 0.0;
 
             // Find the first valid velocity value
-            double velocity = FindFirstValue(well.LogData.Velocity);
+            double velocity = well.LogData.Velocity.FirstOrDefault(d => !double.IsNaN(d));
 
             if (velocity <= 0.0)
             {
@@ -128,7 +128,7 @@ namespace DataInterpolator.Model
 
                 int index = Data.FindLastIndex(p => p.Y < formDepth);
 
-                if (index + 1 < Data.Count)
+                if (index >= 0 && index + 1 < Data.Count)
                 {
                     DataPoint prev = Data[index];
                     DataPoint next = Data[index + 1];

@@ -148,7 +148,7 @@ namespace DataInterpolator.ViewModel
                                                                                             {
                                                                                                 var dialog = new OpenFileDialog()
                                                                                                                  {
-                                                                                                                     InitialDirectory = Properties.Settings.Default.PrevDatabaseFile,
+                                                                                                                     InitialDirectory = string.IsNullOrEmpty(Properties.Settings.Default.PrevDatabaseFile) ? "" : Path.GetDirectoryName(Properties.Settings.Default.PrevDatabaseFile),
                                                                                                                      Multiselect = false
                                                                                                                  };
 

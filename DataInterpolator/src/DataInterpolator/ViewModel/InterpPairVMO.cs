@@ -117,6 +117,8 @@ namespace DataInterpolator.ViewModel
       {
         if(DoubleRightClick != null)
           DoubleRightClick();
+        e.Handled = true;
+        return;
       }
       else if(e.ChangedButton != OxyMouseButton.Left)
         return;

@@ -72,11 +72,11 @@ namespace DataInterpolator.ViewModel
           Skewness += diff2 * diff;
           Kurtosis += diff2 * diff2;
         }
-        Variance /= (n - 1);
+        Variance /= Math.Max(n - 1, 1);
         StdDev = Math.Sqrt(Variance);
         StdError = StdDev / Math.Sqrt(n);
-        Skewness = n / (StdDev * StdDev * StdDev * (n - 1) * (n - 2)) * Skewness;
-        Kurtosis = (n * (n + 1)) / (Math.Pow(StdDev, 4) * (n - 1) * (n - 2) * (n - 3)) * Kurtosis - (3 * (n - 1) * (n - 1)) / ((n - 2) * (n - 3));
+        Skewness = n < 3 ? 0 : n / (StdDev * StdDev * StdDev * (n - 1) * (n - 2)) * Skewness;
+        Kurtosis = n < 4 ? 0 : (n * (n + 1)) / (Math.Pow(StdDev, 4) * (n - 1) * (n - 2) * (n - 3)) * Kurtosis - (3 * (n - 1) * (n - 1)) / ((n - 2) * (n - 3));
 
         // Median
         int m = Count / 2;

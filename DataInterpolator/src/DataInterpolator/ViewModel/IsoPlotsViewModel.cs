@@ -549,6 +549,8 @@ namespace DataInterpolator.ViewModel
             }
 
             model.Annotations.Clear();
+            if (xValsList.Count < 2)
+                return;
 
             var r = new LineAnnotation
             {

@@ -231,9 +231,10 @@ namespace DataInterpolator.ViewModel {
             Messenger.Default.Register<RequestDataMessage>(this, ComponentRequestData);
 
             _DataService.WellDataUpdated += _DataService_WellDataUpdated;
-            _DataService.LoadDatabaseFile(Settings.Default.PrevDatabaseFile);
-
             _DataService.StatusMessage += message => MessageBox.Show(message);
+
+            if (!string.IsNullOrEmpty(Settings.Default.PrevDatabaseFile))
+                _DataService.LoadDatabaseFile(Settings.Default.PrevDatabaseFile);
 
             if (Settings.Default.DatabaseWindowVisible) {
                 Settings.Default.DatabaseWindowVisible = false;
